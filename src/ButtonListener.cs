@@ -1,0 +1,48 @@
+using UnityEngine;
+
+using HutongGames.PlayMaker;
+
+/// <summary>
+/// Sends SendEvent when the tk2d button is clicked during this state. The handler is removed on
+/// exit, so clicks in other states are ignored.
+/// </summary>
+[ActionCategory("Utils")]
+public class ButtonListener : FsmStateAction 
+{
+
+	[RequiredField]
+	public FsmOwnerDefault theButton;
+	[RequiredField]
+	public FsmEvent SendEvent;
+	
+	public override void OnEnter()
+	{
+		GameObject v = Fsm.GetOwnerDefaultTarget(theButton);		
+		if(v != null)
+		{
+			tk2dUIItem ui = v.GetComponent<tk2dUIItem>();
+			if(ui != null)
+			{
+				ui.OnClick += Clicked;
+			}
+		}
+	}
+
+	public override void OnExit()
+	{
+		GameObject v = Fsm.GetOwnerDefaultTarget(theButton);		
+		if(v != null)
+		{
+			tk2dUIItem ui = v.GetComponent<tk2dUIItem>();
+			if(ui != null)
+			{
+				ui.OnClick -= Clicked;
+			}
+		}
+	}
+
+	void Clicked ()
+	{
+		Fsm.Event(SendEvent);
+	}
+}

@@ -1,0 +1,54 @@
+using UnityEngine;
+
+using HutongGames.PlayMaker;
+
+/// <summary>
+/// Turns PopUpDialog accept and cancel into FSM events only while this state is active. Without a
+/// PopUpDialog component, neither event can ever fire.
+/// </summary>
+[ActionCategory("Utils")]
+public class DialogListener : FsmStateAction 
+{
+
+	[RequiredField]
+	public FsmOwnerDefault theDialog;
+	public FsmEvent AcceptEvent;
+	public FsmEvent CancelEvent;
+
+	public override void OnEnter()
+	{
+		GameObject v = Fsm.GetOwnerDefaultTarget(theDialog);		
+		if(v != null)
+		{
+			PopUpDialog ui = v.GetComponent<PopUpDialog>();
+			if(ui != null)
+			{
+				ui.OnAccept += Accept;
+				ui.OnCancel += Cancel;
+			}
+		}
+	}
+
+	public override void OnExit()
+	{
+		GameObject v = Fsm.GetOwnerDefaultTarget(theDialog);		
+		if(v != null)
+		{
+			PopUpDialog ui = v.GetComponent<PopUpDialog>();
+			if(ui != null)
+			{
+				ui.OnAccept -= Accept;
+				ui.OnCancel -= Cancel;
+			}
+		}
+	}
+
+	void Accept ()
+	{
+		Fsm.Event(AcceptEvent);
+	}
+	void Cancel ()
+	{
+		Fsm.Event(CancelEvent);
+	}
+}

@@ -1,0 +1,31 @@
+using UnityEngine;
+
+using HutongGames.PlayMaker;
+
+/// <summary>
+/// Does nothing if the owner, element or Scroller component is missing, but always finishes.
+/// </summary>
+[ActionCategory("Utils")]
+public class ScrollToElement : FsmStateAction 
+{
+
+	public FsmOwnerDefault Scroller;
+	public FsmGameObject Element;
+	public FsmBool Animate;
+
+	public override void OnEnter()
+	{
+		GameObject s = Fsm.GetOwnerDefaultTarget(Scroller);		
+		if(s != null && Element.Value != null)
+		{
+			Scroller scroller = s.GetComponent<Scroller>();
+			if(scroller != null)
+			{
+				scroller.ScrollToElement(Element.Value, Animate.Value);
+			}
+		}
+		
+		Finish();
+	}
+
+}
