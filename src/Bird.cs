@@ -1,4 +1,3 @@
-using Drawers;
 using UnityEngine;
 using UnityUtils;
 

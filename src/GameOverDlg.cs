@@ -1,5 +1,4 @@
 using System.Linq.Expressions;
-using Drawers;
 using UnityEngine;
 using UnityUtils;
 

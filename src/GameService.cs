@@ -1,5 +1,4 @@
 using UnityEngine;
-using Drawers;
 public class GameService : MonoBehaviour
 {
 	// Use this for initialization

@@ -1,0 +1,4 @@
+/// <summary>
+/// Called when a purchase succeeds.
+/// </summary>
+public delegate void Callback();
