@@ -128,8 +128,14 @@ namespace UnityEngine
     {
         public static int targetFrameRate;
 
-        /// <summary>(host) The data folder; PlayerPrefs keep their file there.</summary>
-        public static string persistentDataPath { get; set; } = Path.Combine(Path.GetTempPath(), "unity-stand-in");
+        static string dataPath = Path.Combine(Path.GetTempPath(), "unity-stand-in");
+
+        /// <summary>(host) The data folder; PlayerPrefs keep their file there and read it again when it is set.</summary>
+        public static string persistentDataPath
+        {
+            get { return dataPath; }
+            set { dataPath = value; PlayerPrefs.Reload(); }
+        }
 
         /// <summary>The last address opened.</summary>
         public static string OpenedURL { get; private set; }
@@ -141,13 +147,15 @@ namespace UnityEngine
         }
     }
 
-    /// <summary>Integer preferences kept in a file in Application.persistentDataPath, read again when that changes.</summary>
+    /// <summary>Integer preferences kept in a file in Application.persistentDataPath.</summary>
     public static class PlayerPrefs
     {
         static Dictionary<string, int> values;
         static string loadedFrom;
 
         static string FilePath { get { return Path.Combine(Application.persistentDataPath, "PlayerPrefs.json"); } }
+
+        internal static void Reload() { loadedFrom = null; }
 
         static Dictionary<string, int> Values
         {
