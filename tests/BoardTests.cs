@@ -52,7 +52,7 @@ public class BoardTests
         GameScene scene = World.Loaded();
         int games = Analytics.gameCount;
         AudioSource.Played.Clear();
-        scene.Swipe(World.Fill(scene.Board.StartColumn, 0, 1, 0, 0, 2, 3), 0, false);
+        scene.Swipe(World.NearMatch(scene.Board.StartColumn), 0, false);
         ScrollingBoard board = scene.Board;
         Assert.Equal(new[] { false, true, true, true, false, false }, board.StartColumn.pieces.Select(p => p.Cleared));
         Assert.Equal(1, board.Score);
@@ -65,7 +65,7 @@ public class BoardTests
     public void SwipeWithoutMatchSlidesBackAndGivesInputBack()
     {
         GameScene scene = World.Loaded();
-        MatchColumn column = World.Fill(scene.Board.StartColumn, 0, 1, 0, 0, 2, 3);
+        MatchColumn column = World.NearMatch(scene.Board.StartColumn);
         Piece top = column.pieces[0];
         float y = top.transform.position.y;
         AudioSource.Played.Clear();
@@ -81,7 +81,7 @@ public class BoardTests
     public void SwipeOnTheTopPieceUpwardsSwapsNothing()
     {
         GameScene scene = World.Loaded();
-        MatchColumn column = World.Fill(scene.Board.StartColumn, 0, 1, 0, 0, 2, 3);
+        MatchColumn column = World.NearMatch(scene.Board.StartColumn);
         scene.Swipe(column, 0, true);
         Assert.Equal(new[] { 0, 1, 0, 0, 2, 3 }, column.pieces.Select(p => p.id));
         Assert.True(column.allowInput);

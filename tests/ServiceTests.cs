@@ -22,7 +22,7 @@ public class ServiceTests
     {
         GameScene scene = World.Loaded();
         Assert.False(scene.Board.lblScore.gameObject.activeSelf);
-        scene.Swipe(World.Fill(scene.Board.StartColumn, 0, 1, 0, 0, 2, 3), 0, false);
+        scene.Swipe(World.NearMatch(scene.Board.StartColumn), 0, false);
         scene.Run(GameScene.FrameTime);
         Assert.True(scene.Board.lblScore.gameObject.activeSelf);
         Assert.Equal("1", Text(scene.Board.lblScore));
@@ -104,7 +104,7 @@ public class ServiceTests
         CountdownTimer countdown = Object.FindObjectOfType<CountdownTimer>();
         Assert.Equal("5", Text(countdown));
         Assert.True(ads.ShowingInterstitial);
-        MatchColumn column = World.Fill(scene.Board.StartColumn, 0, 1, 0, 0, 2, 3);
+        MatchColumn column = World.NearMatch(scene.Board.StartColumn);
         scene.Swipe(column, 0, false);
         Assert.Equal(0, scene.Board.Score);
         scene.Run(5f);
@@ -157,7 +157,7 @@ public class ServiceTests
         Engine.Reset();
         GameScene scene = World.Loaded(folder);
         Assert.Equal(2, Analytics.gameCount);
-        scene.Swipe(World.Fill(scene.Board.StartColumn, 0, 1, 0, 0, 2, 3), 0, false);
+        scene.Swipe(World.NearMatch(scene.Board.StartColumn), 0, false);
         Assert.Equal(3, Analytics.gameCount);
         GameServiceMgr.Instance.ReportScore(5);
         GameServiceMgr.Instance.ReportScore(3);

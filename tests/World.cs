@@ -35,11 +35,17 @@ public static class World
         return column;
     }
 
+    /// <summary>No match yet; swiping piece 0 down makes pieces 1 to 3 match.</summary>
+    public static MatchColumn NearMatch(MatchColumn column)
+    {
+        return Fill(column, 0, 1, 0, 0, 2, 3);
+    }
+
     /// <summary>Ends the pre-game with a match in the start column.</summary>
     public static GameScene Playing()
     {
         GameScene scene = Loaded();
-        scene.Swipe(Fill(scene.Board.StartColumn, 0, 1, 0, 0, 2, 3), 0, false);
+        scene.Swipe(NearMatch(scene.Board.StartColumn), 0, false);
         return scene;
     }
 
@@ -62,12 +68,5 @@ public static class World
         owner.SetActive(true);
         Engine.Frame(GameScene.FrameTime);
         return fsm;
-    }
-
-    public static T Make<T>(string name, float width = 1, float height = 1) where T : Component, new()
-    {
-        GameObject go = new GameObject(name);
-        go.AddComponent<MeshRenderer>().size = new Vector3(width, height, 1);
-        return go.AddComponent<T>();
     }
 }
