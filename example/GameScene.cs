@@ -9,6 +9,7 @@ public class GameScene
 {
     public const float FrameTime = 1f / 60f;
     const int PieceLayer = 8;
+    const string PlayAgainEvent = "PLAY AGAIN";
 
     public PlayMakerFSM Flow;
     public GameObject Managers;
@@ -46,6 +47,7 @@ public class GameScene
         scene.Flow.Fsm.AddState("Load Board", load);
         scene.Flow.Fsm.AddState("Play", new ShowBoard { Board = load.outBoard });
         scene.Flow.Fsm.AddTransition("Load Board", "FINISHED", "Play");
+        scene.Flow.Fsm.AddTransition("Play", PlayAgainEvent, "Load Board");
         flow.SetActive(true);
         return scene;
     }
@@ -250,6 +252,23 @@ public class GameScene
         Engine.Frame(FrameTime);
         Input.mouseHeld = false;
         for (int i = 0; i < 300 && Array.Exists(column.pieces, p => p.Moving) || i == 0; i++)
+        {
+            Engine.Frame(FrameTime);
+        }
+    }
+
+    /// <summary>
+    /// The game-over dialog's play-again, as the scene's flow does it: the finished board's
+    /// PlayAgain (a video or the house ad when one is due), that board and the dialog destroyed,
+    /// and the flow back to "Load Board"; then frames until the new board shows.
+    /// </summary>
+    public void PlayAgain(GameOverDlg dialog)
+    {
+        Board.PlayAgain();
+        UnityEngine.Object.Destroy(dialog.gameObject);
+        UnityEngine.Object.Destroy(Board.gameObject);
+        Flow.SendEvent(PlayAgainEvent);
+        for (int i = 0; i < 600 && Flow.ActiveStateName != "Play"; i++)
         {
             Engine.Frame(FrameTime);
         }

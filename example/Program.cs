@@ -7,7 +7,7 @@ using UnityEngine;
 
 public static class Program
 {
-    const string Help = "commands: swipe N up|down, wait S, press removeads|push";
+    const string Help = "commands: swipe N up|down, wait S, press removeads|push|playagain";
 
     public static void Main(string[] args)
     {
@@ -53,10 +53,15 @@ public static class Program
                 return null;
             case "press":
                 GameOverDlg dialog = UnityEngine.Object.FindObjectOfType<GameOverDlg>();
-                if (words.Length != 2 || (words[1] != "removeads" && words[1] != "push"))
-                    return "usage: press removeads|push";
+                if (words.Length != 2 || (words[1] != "removeads" && words[1] != "push" && words[1] != "playagain"))
+                    return "usage: press removeads|push|playagain";
                 if (dialog == null)
                     return "no game-over dialog is open";
+                if (words[1] == "playagain")
+                {
+                    scene.PlayAgain(dialog);
+                    return null;
+                }
                 dialog.gameObject.SendMessage(words[1] == "push" ? "EnablePushMessages" : "DisableAds_ButtonClicked");
                 scene.Run(GameScene.FrameTime);
                 return null;
@@ -91,7 +96,7 @@ public static class Program
                 + "  best " + dialog.highScore.GetComponent<tk2dTextMesh>().text
                 + "  medal " + (dialog.medal.gameObject.activeSelf ? dialog.medal.spriteName : "none")
                 + "  [remove ads]" + (dialog.DisableAdsButton.activeSelf ? " shown" : " hidden")
-                + "  [push " + dialog.PushEnableText.text + "]");
+                + "  [push " + dialog.PushEnableText.text + "]  [play again]");
         }
         CountdownTimer houseAd = UnityEngine.Object.FindObjectOfType<CountdownTimer>();
         if (houseAd != null)

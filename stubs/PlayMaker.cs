@@ -1,5 +1,6 @@
 // Stand-in for the PlayMaker FSM plug-in (HutongGames.PlayMaker and PlayMakerFSM): states holding
-// actions, transitions by event name, a start state. Not a rebuild of the plug-in.
+// actions, transitions by event name, a start state, FINISHED once every action of the active
+// state has finished. Not a rebuild of the plug-in.
 using System;
 using System.Collections.Generic;
 using UnityEngine;
@@ -113,12 +114,13 @@ namespace HutongGames.PlayMaker
                     return;
                 action.OnEnter();
             }
+            Finished(state);
         }
 
         internal void Update()
         {
             FsmState state = active;
-            if (state == null)
+            if (state == null || state.Actions.TrueForAll(a => a.finished))
                 return;
             foreach (FsmStateAction action in state.Actions)
             {
@@ -127,6 +129,14 @@ namespace HutongGames.PlayMaker
                 if (!action.finished)
                     action.OnUpdate();
             }
+            Finished(state);
+        }
+
+        /// <summary>The state still active with every action finished sends FINISHED to its FSM.</summary>
+        void Finished(FsmState state)
+        {
+            if (active == state && state.Actions.TrueForAll(a => a.finished))
+                Event("FINISHED");
         }
     }
 }

@@ -114,11 +114,16 @@ public class ServiceTests
     }
 
     [Fact]
-    public void AdsComeFromTheLocalFileWithTheirPlacementsAndQuitGameTimer()
+    public void PlayAgainLoadsAFreshBoardAndAdsComeFromTheLocalFileByTheQuitGameTimer()
     {
         GameScene scene = World.Loaded();
         AdsVideoManager video = AdManager.Instance.AdsVideoObject;
-        scene.Board.PlayAgain();
+        ScrollingBoard first = scene.Board;
+        scene.PlayAgain(GameOver(scene, 12));
+        Assert.Contains("score 12", MobileAppTracker.LastEvent);
+        Assert.True(first == null && Object.FindObjectOfType<GameOverDlg>() == null);
+        Assert.True(scene.Board.bInPreGame && scene.Board.gameObject.activeInHierarchy);
+        Assert.Equal(0, scene.Board.Score);
         Assert.Equal(new[] { "zone-quit-game", "zone-play-again" }, AdColony.ConfiguredZones);
         Assert.False(video.ShowingHouseAd);
         video.ShowVideoAd(false, 7);
@@ -126,7 +131,9 @@ public class ServiceTests
         video.ShowVideoAd(false, 1);
         Assert.False(video.ShowingHouseAd);
         scene.Run(121f);
-        scene.Board.PlayAgain();
+        GameOverDlg second = GameOver(scene, 3);
+        Assert.Equal("12", Text(second.highScore));
+        scene.PlayAgain(second);
         Assert.True(video.ShowingHouseAd);
     }
 

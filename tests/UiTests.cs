@@ -133,8 +133,9 @@ public class UiTests
     public void OpenUrlAndSupportEmailOpenTheirAddresses()
     {
         World.Fresh();
-        World.Fsm(new GameObject("url"), new FsmStateAction[] { new OpenURL { URL = new FsmString { Value = "example.org" }, forceHTTP = true } });
+        PlayMakerFSM url = World.Fsm(new GameObject("url"), new FsmStateAction[] { new OpenURL { URL = new FsmString { Value = "example.org" }, forceHTTP = true } }, "FINISHED");
         Assert.Equal("http://example.org", Application.OpenedURL);
+        Assert.Equal("Done", url.ActiveStateName);
         World.Fsm(new GameObject("url"), new FsmStateAction[] { new OpenURL { URL = new FsmString { Value = "example.org" } } });
         Assert.Equal("example.org", Application.OpenedURL);
         World.Fsm(new GameObject("mail"), new FsmStateAction[] { new SupportEmail {
