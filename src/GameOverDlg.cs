@@ -68,11 +68,11 @@ public class GameOverDlg : MonoBehaviour
     }
 
     /// <summary>
-    /// The score is read back from the display, so it needs score to be set.
+    /// The score is read back from the display, or from the board when there is none.
     /// </summary>
     void OnDisable()
     {
-        MobileAppTracker.trackGameOver(Analytics.gameCount, score.GetNumber(), leaderboardOpened);
+        MobileAppTracker.trackGameOver(Analytics.gameCount, score != null ? score.GetNumber() : board.Score, leaderboardOpened);
     }
 
     void LeaderboardOpened()

@@ -18,7 +18,7 @@ public class OpenURL : FsmStateAction
 		string cURL = URL.Value;
 		if(forceHTTP)
 		{
-			if( cURL.StartsWith("http://") == false )
+			if( cURL.StartsWith("http://") == false && cURL.StartsWith("https://") == false )
 				cURL = "http://" + cURL;
 		}
 

@@ -55,9 +55,8 @@ public class PlatformDependent : MonoBehaviour
 
 		gameObject.SetActive(active);
 
-		// Destroy runs whatever was decided above, so the object is removed even when it was kept
-		// active.
-		if (bDestroy)
+		// With bDestroy, an object the lists turned off is removed.
+		if (bDestroy && !active)
 		{
 			Destroy(gameObject);
 		}

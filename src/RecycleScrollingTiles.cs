@@ -51,7 +51,7 @@ public class RecycleScrollingTiles : MonoBehaviour {
 
 			
 			thisTile.transform.Translate(moveBy);
-			if (thisTile.transform.localPosition.x < leftBoundary) {
+			if (thisTile.transform.position.x < leftBoundary) {
 				// Moving a tile ahead by the whole row width keeps the row gap-free; for example
 				// three tiles of width 10 jump ahead by 30.
 				thisTile.transform.SetPosX(thisTile.transform.position.x + totalWidth);

@@ -214,5 +214,8 @@ public class BoardTests
         float speed = board.scrollSpeed;
         Assert.Equal(-400f - speed * 0.5f * 0.5f, tiles.tiles[1].transform.position.x, 2);
         Assert.Equal(-1000f - speed * 0.5f * 0.5f + 2400f, tiles.tiles[0].transform.position.x, 2);
+        tiles.transform.position = new Vector3(-700, 0, 0);
+        Engine.Frame(0.5f);
+        Assert.Equal(-1100f - (speed + board.scrollSpeed) * 0.5f * 0.5f + 2400f, tiles.tiles[1].transform.position.x, 2);
     }
 }

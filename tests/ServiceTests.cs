@@ -183,7 +183,9 @@ public class ServiceTests
         Assert.True(Platform(google, others, false).activeSelf);
         Assert.False(Platform(others, others, false).activeSelf);
         Assert.False(Platform(google, google, false).activeSelf);
-        Assert.True(Platform(google, others, true) == null);
+        GameObject kept = Platform(google, others, true);
+        Assert.True(kept != null && kept.activeSelf);
+        Assert.True(Platform(others, others, true) == null);
     }
 
     static GameObject Platform(PlatformDependent.EPlatform[] active, PlatformDependent.EPlatform[] inactive, bool destroy)

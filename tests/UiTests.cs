@@ -136,6 +136,8 @@ public class UiTests
         PlayMakerFSM url = World.Fsm(new GameObject("url"), new FsmStateAction[] { new OpenURL { URL = new FsmString { Value = "example.org" }, forceHTTP = true } }, "FINISHED");
         Assert.Equal("http://example.org", Application.OpenedURL);
         Assert.Equal("Done", url.ActiveStateName);
+        World.Fsm(new GameObject("url"), new FsmStateAction[] { new OpenURL { URL = new FsmString { Value = "https://example.org" }, forceHTTP = true } });
+        Assert.Equal("https://example.org", Application.OpenedURL);
         World.Fsm(new GameObject("url"), new FsmStateAction[] { new OpenURL { URL = new FsmString { Value = "example.org" } } });
         Assert.Equal("example.org", Application.OpenedURL);
         World.Fsm(new GameObject("mail"), new FsmStateAction[] { new SupportEmail {
