@@ -22,7 +22,7 @@ public class AdsVideoManager : MonoBehaviour
     protected float HouseAdWaitTime;
     protected float AdTimerCurrentValue;
 
-    protected Dictionary<int, string> frameZoneIdMathcing;   //where to find the specific ad for this game//
+    protected Dictionary<int, string> placementZoneIds;   //where to find the specific ad for this game//
     
     protected GameObject OfflineAdObject;
     protected CountdownTimer OfflineAdTimer;
@@ -87,7 +87,7 @@ public class AdsVideoManager : MonoBehaviour
         // Zone ids keep the order of AdsParams; a placement that appears twice makes Add throw,
         // and initialized is then never set.
         List<object> AdParams = dict["AdsParams"] as List<object>;
-        frameZoneIdMathcing = new Dictionary<int, string>(AdParams.Count);
+        placementZoneIds = new Dictionary<int, string>(AdParams.Count);
         AdColonyCurrentParameters.AdColonyZoneIds = new string[ AdParams.Count];
 
         for (int i = 0; i < AdParams.Count; i++)
@@ -95,7 +95,7 @@ public class AdsVideoManager : MonoBehaviour
             Dictionary<string, object> param = AdParams[i] as Dictionary<string, object>;
             AdColonyCurrentParameters.AdColonyZoneIds[i] = param["zoneId"].ToString();
 
-            frameZoneIdMathcing.Add(int.Parse(param["placement"].ToString()), param["zoneId"].ToString());
+            placementZoneIds.Add(int.Parse(param["placement"].ToString()), param["zoneId"].ToString());
 
         }
 		AdColony.Configure(
@@ -163,9 +163,9 @@ public class AdsVideoManager : MonoBehaviour
         bool AdAvailable = false;
         string zoneId = string.Empty;
 
-        if (frameZoneIdMathcing.ContainsKey(placement))
+        if (placementZoneIds.ContainsKey(placement))
         {
-            zoneId = frameZoneIdMathcing[placement];
+            zoneId = placementZoneIds[placement];
             AdAvailable = AdColony.IsVideoAvailable(zoneId);
 
             if (AdAvailable)

@@ -89,14 +89,14 @@ public class Bird : MonoBehaviour
             // 10.
             targetY = botY + (topY - botY) / 8f;
 
-            Vector3 tl = transform.position;
-            Vector3 tr = transform.position;
+            Vector3 bottom = transform.position;
+            Vector3 top = transform.position;
 
-            tr.y = topY;
-            tl.y = botY;
+            top.y = topY;
+            bottom.y = botY;
 
-            Debug.DrawLine(tr, tr + new Vector3(10, 0, 0), Color.green);
-            Debug.DrawLine(tl, tl + new Vector3(10, 0, 0), Color.red);
+            Debug.DrawLine(top, top + new Vector3(10, 0, 0), Color.green);
+            Debug.DrawLine(bottom, bottom + new Vector3(10, 0, 0), Color.red);
         }
 
 

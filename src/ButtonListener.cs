@@ -17,10 +17,10 @@ public class ButtonListener : FsmStateAction
 	
 	public override void OnEnter()
 	{
-		GameObject v = Fsm.GetOwnerDefaultTarget(theButton);		
-		if(v != null)
+		GameObject button = Fsm.GetOwnerDefaultTarget(theButton);		
+		if(button != null)
 		{
-			tk2dUIItem ui = v.GetComponent<tk2dUIItem>();
+			tk2dUIItem ui = button.GetComponent<tk2dUIItem>();
 			if(ui != null)
 			{
 				ui.OnClick += Clicked;
@@ -30,10 +30,10 @@ public class ButtonListener : FsmStateAction
 
 	public override void OnExit()
 	{
-		GameObject v = Fsm.GetOwnerDefaultTarget(theButton);		
-		if(v != null)
+		GameObject button = Fsm.GetOwnerDefaultTarget(theButton);		
+		if(button != null)
 		{
-			tk2dUIItem ui = v.GetComponent<tk2dUIItem>();
+			tk2dUIItem ui = button.GetComponent<tk2dUIItem>();
 			if(ui != null)
 			{
 				ui.OnClick -= Clicked;

@@ -17,10 +17,10 @@ public class DialogListener : FsmStateAction
 
 	public override void OnEnter()
 	{
-		GameObject v = Fsm.GetOwnerDefaultTarget(theDialog);		
-		if(v != null)
+		GameObject dialog = Fsm.GetOwnerDefaultTarget(theDialog);		
+		if(dialog != null)
 		{
-			PopUpDialog ui = v.GetComponent<PopUpDialog>();
+			PopUpDialog ui = dialog.GetComponent<PopUpDialog>();
 			if(ui != null)
 			{
 				ui.OnAccept += Accept;
@@ -31,10 +31,10 @@ public class DialogListener : FsmStateAction
 
 	public override void OnExit()
 	{
-		GameObject v = Fsm.GetOwnerDefaultTarget(theDialog);		
-		if(v != null)
+		GameObject dialog = Fsm.GetOwnerDefaultTarget(theDialog);		
+		if(dialog != null)
 		{
-			PopUpDialog ui = v.GetComponent<PopUpDialog>();
+			PopUpDialog ui = dialog.GetComponent<PopUpDialog>();
 			if(ui != null)
 			{
 				ui.OnAccept -= Accept;

@@ -36,11 +36,11 @@ public class GameBoostManager : MonoBehaviour
             Debug.LogFormat("Recieved config {0} with value: \n{1}", pair.Key, pair.Value);
         }
 
-        string gameBoostId = "sc-NewAdConfig";
+        string adConfigKey = "sc-NewAdConfig";
 
-        if (values.ContainsKey(gameBoostId))
+        if (values.ContainsKey(adConfigKey))
         {
-            string adConfig = values[gameBoostId];
+            string adConfig = values[adConfigKey];
             AdManager.Instance.AdsVideoObject.Init(adConfig);
             // Records that a remote ad config was received.
             PlayerPrefs.SetInt("show_ads2", 1);

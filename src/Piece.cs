@@ -45,9 +45,9 @@ public class Piece : MonoBehaviour {
 			spriteState = "gem_yellow";
 		}
 
-		tk2dSprite b = GetComponent<tk2dSprite>();
-		if (b != null) {
-			b.SetSprite(spriteState);
+		tk2dSprite sprite = GetComponent<tk2dSprite>();
+		if (sprite != null) {
+			sprite.SetSprite(spriteState);
 		}
 	}
 

@@ -16,10 +16,10 @@ public class ScrollAddElement : FsmStateAction
 
 	public override void OnEnter()
 	{
-		GameObject s = Fsm.GetOwnerDefaultTarget(theScroller);		
-		if(s != null)
+		GameObject scrollerObject = Fsm.GetOwnerDefaultTarget(theScroller);		
+		if(scrollerObject != null)
 		{
-			Scroller scroller = s.GetComponent<Scroller>();
+			Scroller scroller = scrollerObject.GetComponent<Scroller>();
 			if(scroller != null)
 			{
 				foreach(FsmGameObject e in Elements)

@@ -15,10 +15,10 @@ public class ScrollToElement : FsmStateAction
 
 	public override void OnEnter()
 	{
-		GameObject s = Fsm.GetOwnerDefaultTarget(Scroller);		
-		if(s != null && Element.Value != null)
+		GameObject scrollerObject = Fsm.GetOwnerDefaultTarget(Scroller);		
+		if(scrollerObject != null && Element.Value != null)
 		{
-			Scroller scroller = s.GetComponent<Scroller>();
+			Scroller scroller = scrollerObject.GetComponent<Scroller>();
 			if(scroller != null)
 			{
 				scroller.ScrollToElement(Element.Value, Animate.Value);

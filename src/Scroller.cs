@@ -206,15 +206,15 @@ public class Scroller : MonoBehaviour {
 		}
 	}
 	
-	public void RemoveElement(GameObject gameObect)
+	public void RemoveElement(GameObject obj)
 	{
-		tk2dUIItem[] children = gameObect.GetComponentsInChildren<tk2dUIItem>();
+		tk2dUIItem[] children = obj.GetComponentsInChildren<tk2dUIItem>();
 		foreach(tk2dUIItem child in children)
 		{
 			child.OnClickUIItem -= ElementClicked;
 		}
 		FormattedLayoutContainer container = contentContainer.GetComponent<FormattedLayoutContainer>();	
-		container.RemoveElement(gameObect);
+		container.RemoveElement(obj);
 		
 	}
 	

@@ -112,9 +112,9 @@ public class Slider : MonoBehaviour {
 			// Moves the fill so its left edge meets the track's, e.g. half-widths 2 and 1 give -1;
 			// uses the fill's bounds after rescaling.
 			float fillOffset = -(GetComponent<Renderer>().bounds.extents.x - fill.transform.GetComponent<Renderer>().bounds.extents.x);
-			Vector3 newPostition = fill.transform.localPosition;
-			newPostition.x = fillOffset;
-			fill.transform.localPosition = newPostition;
+			Vector3 newPosition = fill.transform.localPosition;
+			newPosition.x = fillOffset;
+			fill.transform.localPosition = newPosition;
 		}
 		if(slideButton != null){
 			// Value 0 puts the button at the left edge, 0.5 at the centre, 1 at the right edge.
