@@ -57,7 +57,7 @@ public class AdsVideoManager : MonoBehaviour
 		
 		Dictionary<string, object> dict = MiniJSON.Json.Deserialize(json) as Dictionary<string, object>;
 		foreach( string key in dict.Keys ) {
-			Debug.Log ( key.ToString () + dict [key].ToString () );
+			Debug.Log ( key + dict [key].ToString () );
 		}
 
 

@@ -100,7 +100,7 @@ public class GameOverDlg : MonoBehaviour
     {
         // Reflects the state right after toggling, since SetPushSetting updates CurrentState
         // first.
-        PushEnableText.text = PushNotificationManager.Instance.CurrentState ? "ON".ToUpper() : "OFF".ToUpper();
+        PushEnableText.text = PushNotificationManager.Instance.CurrentState ? "ON" : "OFF";
     }
 
     void CenterPushEnableButton()

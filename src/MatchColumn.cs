@@ -139,9 +139,9 @@ public class MatchColumn : MonoBehaviour {
 		// Pieces are stacked downward from the column origin, pieceYStep apart; targetY starts at
 		// the resting world y.
 		for (int i = 0;i < numPieces;i++) {
-			((Piece)pieces[i]).gameObject.SetParent(transform);
-			((Piece)pieces[i]).transform.SetLocalPosY(i * -pieceYStep);
-			pieces[i].targetY = ((Piece)pieces[i]).transform.position.y;
+			pieces[i].gameObject.SetParent(transform);
+			pieces[i].transform.SetLocalPosY(i * -pieceYStep);
+			pieces[i].targetY = pieces[i].transform.position.y;
 			pieces[i].column = this;
 			pieces[i].swapSpeed = swapSpeed;
 		}

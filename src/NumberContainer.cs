@@ -67,7 +67,7 @@ public class NumberContainer : TextContainer
 		{
 			// The rate reaches the target in AnimTime. For example, 0 to 100 over 0.5s is 200 per
 			// second.
-			dVal = ((float)num - curVal) / AnimTime;
+			dVal = (num - curVal) / AnimTime;
 		}
 		
 		targetVal = num;
